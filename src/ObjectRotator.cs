@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ObjectRotator : MonoBehaviour
+{
+    [SerializeField] private Vector3 rotationPerSecond;
+
+    void Update()
+    {
+        transform.Rotate(rotationPerSecond * Time.deltaTime);
+    }
+}
