@@ -85,6 +85,7 @@ public class TilemapTo3DColliders : MonoBehaviour
                                 onewayscript.player = player;
                                 onewayscript.platformCollider = boxCollider;
                                 BoxCollider triggerCollider = colliderObject.AddComponent<BoxCollider>();
+                                triggerCollider.isTrigger = true;
                                 triggerCollider.material = colliderMaterial;
                                 triggerCollider.excludeLayers = 1 << LayerMask.NameToLayer("Logic");
                                 triggerCollider.size = new Vector3(1, 0.5f, 1);
