@@ -80,16 +80,7 @@ public static class Scenes
         camera.AddComponent<CameraMovement>().player = player;
         Make("You Won", Make("YouWon").transform).SetActive(false);
 
-        var inventory = player.GetComponent<CharacterInventory>();
-        for (int n = 1; n <= 2; n++)
-        {
-            Transform level = Level(n, player);
-            if (n == 1) LeverGemAndGate(level, inventory);
-            Make("Panel Back", level, level.position.x + 8, 24, 5.1f);
-            inventory.centerLocations.Add(level.Find("Center"));
-            inventory.startingLocations.Add(level.Find("Start"));
-            inventory.startingPanels.Add(level.Find("Panel"));
-        }
+        for (int n = 1; n <= 2; n++) Level(n, player);
     }
 
     public static GameObject Player(Camera mainCamera)
@@ -123,58 +114,71 @@ public static class Scenes
     }
 
     // Level n lies 40 units right of the one before: its panel and centre 20 units above the
-    // floor, which is sixteen ground tiles under y = 0, with the exit at its right end. The last
-    // child, "Panel Back", is added by the caller.
-    public static Transform Level(int n, GameObject player)
+    // floor, which is sixteen ground tiles under y = 0, with the exit at its right end. The things
+    // in it stand under its "World" child, between the panel and the last child, "Panel Back".
+    static void Level(int n, GameObject player)
     {
         float x = (n - 1) * 40;
         Transform level = Make($"Level {n}", x: x).transform;
-        Make("Center", level, x + 8, 24, 5);
+        var center = Make("Center", level, x + 8, 24, 5);
         var texture = new RenderTexture { name = $"Panel {n}" };
         var panel = Make("Panel", level, x + 8, 24, 5);
         Make("Panel Tile", panel.transform, x + 8, 24, 5, "PanelTile").AddComponent<MeshRenderer>().material = new Material { mainTexture = texture };
-        Make("Panel Camera", level, x + 8, 4, -10, "Camera").AddComponent<Camera>().targetTexture = texture;
-        Make("Start", level, x + 1, 1);
+        Transform world = Make("World", level, x).transform;
+        Make("Panel Camera", world, x + 8, 4, -10, "Camera").AddComponent<Camera>().targetTexture = texture;
+        var start = Make("Start", world, x + 1, 1);
 
-        var floor = Make("Floor", level, x).AddComponent<Tilemap>();
+        var floor = Make("Floor", world, x).AddComponent<Tilemap>();
         for (int i = 0; i < 16; i++) floor.SetTile(new Vector3Int(i, -1, 0), groundTile);
         var colliders = floor.gameObject.AddComponent<TilemapTo3DColliders>();
         colliders.tilemap = floor;
         colliders.player = player.transform;
 
-        var exit = Make("Exit", level, x + 13.5f, 0.5f, 0.9f);
+        var exit = Make("Exit", world, x + 13.5f, 0.5f, 0.9f);
         exit.AddComponent<SpawnOutPlayer>();
         var popup = exit.AddComponent<KeyPopup>();
         popup.key = Host.Prefab("E Key");
         popup.addCollider = true;
         popup.yOffset = 1;
-        return level;
+
+        var inventory = player.GetComponent<CharacterInventory>();
+        if (n == 1) LeverGemAndGate(world, inventory);
+        Make("Panel Back", level, x + 8, 24, 5.1f);
+        inventory.centerLocations.Add(center.transform);
+        inventory.startingLocations.Add(start.transform);
+        inventory.startingPanels.Add(panel.transform);
     }
 
-    // A lever that opens a three-tile wall, a gem and a gate that needs it.
-    static void LeverGemAndGate(Transform level, CharacterInventory inventory)
+    // A wall of three tiles in the column, which breaks upward.
+    public static WallBreak Wall(Tilemap walls, int column)
     {
-        var walls = Make("Walls", level).AddComponent<Tilemap>();
-        for (int i = 0; i < 3; i++) walls.SetTile(new Vector3Int(6, i, 0), wallTile);
-        var wall = Make("Wall", level, 6.5f, 0.5f, 0.9f).AddComponent<WallBreak>();
+        for (int i = 0; i < 3; i++) walls.SetTile(new Vector3Int(column, i, 0), wallTile);
+        var wall = Make("Wall", walls.transform.parent, walls.transform.position.x + column + 0.5f, 0.5f, 0.9f).AddComponent<WallBreak>();
         wall.tilemap = walls;
         wall.direction = new Vector2Int(0, 1);
         var wallCollider = wall.gameObject.AddComponent<BoxCollider>();
         wallCollider.size = new Vector3(1, 3, 1);
         wallCollider.center = new Vector3(0, 1, 0);
+        return wall;
+    }
 
-        var lever = Make("Lever", level, 4.5f, 0.5f, 0.9f);
+    // A lever that opens a wall, a gem and a gate that needs it.
+    static void LeverGemAndGate(Transform world, CharacterInventory inventory)
+    {
+        var wall = Wall(Make("Walls", world).AddComponent<Tilemap>(), 6);
+
+        var lever = Make("Lever", world, 4.5f, 0.5f, 0.9f);
         lever.AddComponent<BoxCollider>().isTrigger = true;
         lever.AddComponent<Animator>();
         var leverScript = lever.AddComponent<Lever>();
         leverScript.controllsWall = true;
         leverScript.wallsThatBreakWhenRight = new[] { wall };
 
-        var gem = Make("Gem", level, 9.5f, 0.5f, 0.9f);
+        var gem = Make("Gem", world, 9.5f, 0.5f, 0.9f);
         gem.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
         gem.AddComponent<GemCollectible>().characterInventory = inventory;
 
-        var gate = Make("Gate", level, 11.5f, 1.5f, 0.9f);
+        var gate = Make("Gate", world, 11.5f, 1.5f, 0.9f);
         gate.AddComponent<BoxCollider>().size = new Vector3(1, 3, 1);
         var gateScript = gate.AddComponent<GateGemScript>();
         gateScript.characterInventory = inventory;

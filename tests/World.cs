@@ -52,6 +52,17 @@ static class World
     public static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 
+    // A body on the "Object" layer.
+    public static GameObject Box(string tag, float x, float y)
+    {
+        var box = Scenes.Make("Box", null, x, y, 0.9f, tag);
+        box.layer = LayerMask.NameToLayer("Object");
+        box.AddComponent<Rigidbody>();
+        box.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        box.AddComponent<Animator>();
+        return box;
+    }
+
     // What Debug.LogError writes while the action runs.
     public static string Errors(Action action)
     {
