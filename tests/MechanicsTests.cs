@@ -79,14 +79,7 @@ public class MechanicsTests
     public void ALaserBeamEndsAtWhatItHitsKillsThePlayerAndFollowsItsLever()
     {
         LaserCollision laser = null;
-        var player = Levels(1, () =>
-        {
-            laser = Scenes.Make("Laser", null, 3, 2.5f, 0.9f).AddComponent<LaserCollision>();
-            laser.lineRenderer = Scenes.Make("Beam", Scenes.Make("Gun", laser.transform).transform).AddComponent<LineRenderer>();
-            laser.endVFX = Scenes.Make("End");
-            Scenes.Make("Sparks", laser.endVFX.transform).AddComponent<ParticleSystem>();
-            (laser.orientation, laser.leverControl) = ("down", Find<Lever>("Lever"));
-        });
+        var player = Levels(1, () => laser = Laser(3));
         Host.Run(1.1f);
         Assert.Equal(new Vector3(0, -2.5f, 0.001f), laser.lineRenderer.points[1]);
         Assert.Equal(new Vector3(3, 0, 0.9f), laser.endVFX.transform.position);

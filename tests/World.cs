@@ -52,6 +52,17 @@ static class World
     public static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 
+    // A laser pointing down, switched by the lever.
+    public static LaserCollision Laser(float x)
+    {
+        var laser = Scenes.Make("Laser", null, x, 2.5f, 0.9f).AddComponent<LaserCollision>();
+        laser.lineRenderer = Scenes.Make("Beam", Scenes.Make("Gun", laser.transform).transform).AddComponent<LineRenderer>();
+        laser.endVFX = Scenes.Make("End");
+        Scenes.Make("Sparks", laser.endVFX.transform).AddComponent<ParticleSystem>();
+        (laser.orientation, laser.leverControl) = ("down", Find<Lever>("Lever"));
+        return laser;
+    }
+
     // A body on the "Object" layer.
     public static GameObject Box(string tag, float x, float y)
     {
