@@ -67,7 +67,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             activeSelf = value;
-            if (activeInHierarchy && InScene) Host.Wake(this);
+            Host.Wake(this);
         }
 
         // Required components come first; Awake runs at once on an active object in the scene.
