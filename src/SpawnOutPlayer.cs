@@ -51,6 +51,7 @@ public class SpawnOutPlayer : MonoBehaviour
         {
             GameObject.Find("YouWon").transform.GetChild(0).gameObject.SetActive(true);
             Time.timeScale = 0;
+            hasPressedE = false;
             yield break;
         }
         GameObject lastLevel = characterInventory.centerLocations[characterInventory.currentLevel-2].parent.gameObject;

@@ -180,6 +180,8 @@ public class MechanicsTests
         Host.Run(0.8f);
         Assert.True(GameObject.Find("YouWon").transform.GetChild(0).gameObject.activeInHierarchy);
         Assert.Equal(0f, Time.timeScale);
+        Host.Step(3);
+        Assert.Equal(3, Inventory.currentLevel);
     }
 
     [Fact]

@@ -193,5 +193,8 @@ public class OverviewTests
         Assert.Equal(Hash("PlayerAppear"), State(player.transform));
         Host.Run(1);
         Assert.False(player.GetComponent<CharacterMovement>().IsFrozen || player.GetComponent<Rigidbody>().isKinematic);
+        Press(KeyCode.E);
+        Host.Run(0.8f);
+        Assert.Equal(first.transform.position + new Vector3(0.08f, 0.05f, 0), player.transform.position);
     }
 }

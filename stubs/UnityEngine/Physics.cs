@@ -135,7 +135,7 @@ namespace UnityEngine
             a.min[axis] < b.max[axis] + margin && a.max[axis] > b.min[axis] - margin;
 
         // One fixed step: bodies move axis by axis up to the first solid collider, then the
-        // contacts that began or ended send their messages to both objects.
+        // contacts that ended, then those that began, send their messages to both objects.
         internal static void Step(float dt)
         {
             var colliders = Colliders().ToList();
@@ -177,11 +177,13 @@ namespace UnityEngine
                 foreach (var b in colliders)
                     if (Meet(a, b) && !touching.Contains((b, a)) && Enumerable.Range(0, 3).All(i => Overlap(a.Bounds(), b.Bounds(), i, Touching)))
                         touching.Add((a, b));
-            foreach (var pair in touching)
-                if (!Host.contacts.Remove(pair) && !Host.contacts.Remove((pair.Item2, pair.Item1))) Message(pair, "Enter");
-            foreach (var pair in Host.contacts)
-                if (colliders.Contains(pair.Item1) && colliders.Contains(pair.Item2)) Message(pair, "Exit");
+            // A body leaves before it arrives: the contacts that ended send Exit before the new ones Enter.
+            var old = Host.contacts;
             Host.contacts = touching;
+            foreach (var pair in old)
+                if (!touching.Contains(pair) && !touching.Contains((pair.Item2, pair.Item1)) && colliders.Contains(pair.Item1) && colliders.Contains(pair.Item2)) Message(pair, "Exit");
+            foreach (var pair in touching)
+                if (!old.Contains(pair) && !old.Contains((pair.Item2, pair.Item1))) Message(pair, "Enter");
         }
 
         static void Message((Collider a, Collider b) pair, string when)
