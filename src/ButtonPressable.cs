@@ -24,6 +24,7 @@ public class ButtonPressable : MonoBehaviour
     private List<WallBreak> totalWalls = new List<WallBreak>();
 
     private CameraMovement cameraMovement;
+    private int bodiesOnButton = 0;
 
     void Start()
     {
@@ -102,6 +103,7 @@ public class ButtonPressable : MonoBehaviour
     /// </summary>
     void OnCollisionEnter(Collision collision)
     {
+        if (collision.gameObject.CompareTag("Player") || collision.gameObject.CompareTag("Object")) bodiesOnButton++;
         // Check if the collider is the player and the button is not pressed
         if ((!collision.gameObject.CompareTag("Player") && !collision.gameObject.CompareTag("Object")) || isPressed)
         {
@@ -123,11 +125,11 @@ public class ButtonPressable : MonoBehaviour
 
     void OnCollisionExit(Collision collision)
     {
+        if (collision.gameObject.CompareTag("Player") || collision.gameObject.CompareTag("Object")) bodiesOnButton--;
         // Check if the collider is the player and the button is pressed
-        if ((!collision.gameObject.CompareTag("Player") && !collision.gameObject.CompareTag("Object")) || !isPressed)
+        if ((!collision.gameObject.CompareTag("Player") && !collision.gameObject.CompareTag("Object")) || !isPressed || bodiesOnButton > 0)
         {
-            // Any player or object leaving releases the button, even if another qualifying body is
-            // still on it.
+            // The button is released only when the last player or object leaves it.
             return;
         }
 

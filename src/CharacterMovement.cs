@@ -37,6 +37,8 @@ public class CharacterMovement : MonoBehaviour
         if (IsFrozen || characterInventory.isDead)
         {
             StopMovement();
+            // Space released while frozen ends the jump as its release would.
+            if (!Input.GetKey(KeyCode.Space)) { jumpKeyPressed = false; isJumping = false; jumpTime = 0f; }
             return;
         }
 

@@ -107,7 +107,7 @@ public class CharacterTeleport : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag("Position Checker Tag"))
+        if (other.CompareTag("Position Checker Tag") && other.gameObject == currentDoor)
         {
             canTeleport = false;
             currentDoor = null;

@@ -62,7 +62,7 @@ public class LaserCollision : MonoBehaviour
             {
                 if (laserGunLine.activeInHierarchy)
                 {
-                    CharacterSounds.Instance.PlayLaserOpen();
+                    CharacterSounds.Instance.PlayLaserClose();
                     StopParticles();
                     laserGunLine.SetActive(false);
                 }
@@ -71,7 +71,7 @@ public class LaserCollision : MonoBehaviour
             {
                 if (!laserGunLine.activeInHierarchy)
                 {
-                    CharacterSounds.Instance.PlayLaserClose();
+                    CharacterSounds.Instance.PlayLaserOpen();
                     laserGunLine.SetActive(true);
                     StartParticles();
                 }

@@ -82,10 +82,14 @@ public class LevelSelectButton : MonoBehaviour
         yield return new WaitForSeconds(waitTime);
         Destroy(levelSelectAnimator.gameObject);
 
-        levelSelectScript.currentLevel--;
+        levelSelectScript.currentLevel += direction == "left" ? -1 : 1;
         if (levelSelectScript.currentLevel <= 0)
         {
             levelSelectScript.currentLevel = levelSelectScript.levelPrefabs.Length;
+        }
+        else if (levelSelectScript.currentLevel > levelSelectScript.levelPrefabs.Length)
+        {
+            levelSelectScript.currentLevel = 1;
         }
         FindAndConfigSpawnManager(levelSelectScript.currentLevel);
 

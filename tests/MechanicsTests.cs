@@ -44,9 +44,18 @@ public class MechanicsTests
         Box("Untagged", 0.75f, 0.5f);
         Host.Run(0.5f);
         Assert.False(button.isPressed);
-        Box("Object", 1.3f, 0.5f);
+        var box = Box("Object", 1.3f, 0.5f);
         Host.Run(0.5f);
         Assert.True(button.isPressed);
+        // The button stays pressed while one of two bodies is still on it.
+        Put(player, 0.7f, 0.5f);
+        Host.Step(3);
+        Put(player, 3, 0.5f);
+        Host.Step(3);
+        Assert.True(button.isPressed);
+        Put(box, 4.5f, 0.5f);
+        Host.Step(3);
+        Assert.False(button.isPressed);
     }
 
     [Fact]

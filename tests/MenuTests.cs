@@ -98,6 +98,13 @@ public class MenuTests
         Assert.Equal(button.levelSelectParent.transform, item.transform.parent);
         Assert.Equal(2f, item.transform.position.y);
         Assert.Equal(Hash("SwipeRightEnd"), State(item.transform));
+
+        // The other way goes up, from the last back to the first.
+        Host.Run(0.5f);
+        button.SwipeRight();
+        Host.Run(0.25f);
+        Assert.Equal(1, SpawnManager.Instance.selectedLevel);
+        Assert.NotNull(GameObject.Find("Level 1 Select Item"));
     }
 
     [Fact]
@@ -109,14 +116,14 @@ public class MenuTests
         var button = LevelSelect();
         Host.Step();
         Assert.Contains("Spawn Manager not found!", Errors(() => { button.SwipeRight(); Host.Run(0.25f); }));
-        Assert.NotNull(GameObject.Find("Level 3 Select Item"));
+        Assert.NotNull(GameObject.Find("Level 2 Select Item"));
 
-        Object.Destroy(GameObject.Find("Level 3 Select Item"));
+        Object.Destroy(GameObject.Find("Level 2 Select Item"));
         Host.Run(0.5f);
         button.SwipeRight();
         Host.Run(0.25f);
         Assert.Single(Sounds(Loader));
-        Assert.Equal(3, button.levelSelectParent.GetComponent<LevelSelectScript>().currentLevel);
+        Assert.Equal(2, button.levelSelectParent.GetComponent<LevelSelectScript>().currentLevel);
     }
 
     [Fact]

@@ -196,5 +196,16 @@ public class OverviewTests
         Press(KeyCode.E);
         Host.Run(0.8f);
         Assert.Equal(first.transform.position + new Vector3(0.08f, 0.05f, 0), player.transform.position);
+
+        // Walking from a door into one that overlaps it, and out of the first, keeps the second.
+        Host.Run(1);
+        Put(second.gameObject, 4, 0.5f);
+        Put(player, 3.5f, 0.5f);
+        Host.Step(2);
+        Put(player, 4.3f, 0.5f);
+        Host.Step(2);
+        Press(KeyCode.E);
+        Host.Run(0.8f);
+        Assert.Equal(first.transform.position + new Vector3(0.08f, 0.05f, 0), player.transform.position);
     }
 }
