@@ -123,7 +123,7 @@ public class LaserCollision : MonoBehaviour
 
         RaycastHit hit;
 
-        if (Physics.Raycast(transform.position, direction, out hit, 100))
+        if (Physics.Raycast(transform.position, direction, out hit, infLaser))
         {
             float xposOfObj = (hit.point.x - transform.position.x) / transform.localScale.x;
             float yposOfObj = (hit.point.y - transform.position.y) / transform.localScale.y;
