@@ -68,7 +68,6 @@ public class ConnectionManager : MonoBehaviour
                 if (onlyDuplexOrOpposingPolaritiy && targetSocket != startSocket && targetSocket.connectedLine == null && differentPanelsIfAssigned)
                 { 
                     CharacterSounds.Instance.PlaySocket();
-                    Vector3 pos = targetSocket.transform.position;
                     activeLine.UpdateEndPoint(targetSocket.transform.position);
 
                     // Stop the particle effect.
