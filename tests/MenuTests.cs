@@ -222,7 +222,7 @@ public class MenuTests
         Assert.Equal(new[] { "mainMenuMusic" }, Sounds(Music));
         music.SwitchToGameMusic();
         Assert.Equal("gameMusic", Music.resource.name);
-        Assert.True(Music.isPlaying);
+        Assert.Equal(new[] { "mainMenuMusic", "gameMusic" }, Sounds(Music));
 
         Levels();
         Assert.Equal(new[] { "gameMusic" }, Sounds(Music));

@@ -77,7 +77,7 @@ namespace UnityEngine
         public Texture mainTexture;
 
         public Material() { }
-        public Material(Material source) { mainTexture = source.mainTexture; }
+        internal Material(Material source) { mainTexture = source.mainTexture; }
 
         public void SetTexture(string name, Texture value)
         {
@@ -161,17 +161,12 @@ namespace UnityEngine
     {
         public float volume = 1;
         public AudioResource resource;
-        public bool isPlaying;
         [NonSerialized] public List<AudioResource> played = new List<AudioResource>(); // every sound started, for the host to read
 
         public void PlayOneShot(AudioClip clip) => played.Add(clip);
 
-        public void Play()
-        {
-            isPlaying = true;
-            played.Add(resource);
-        }
+        public void Play() => played.Add(resource);
 
-        public void Stop() => isPlaying = false;
+        public void Stop() { }
     }
 }
